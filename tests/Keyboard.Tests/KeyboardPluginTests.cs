@@ -108,6 +108,8 @@ namespace Keyboard.Tests
 
       using (Form form = ShowForm("Not running test window", out textBox))
       {
+        // A macro with no keys brings the form to the front, where it would get any keys sent.
+        plugin.RunExtendedCommand(0, Payload("", TestProcessName));
         plugin.RunExtendedCommand(0, Payload("abc", "notrunning"));
         Application.DoEvents();
 
@@ -116,6 +118,24 @@ namespace Keyboard.Tests
       PluginLogEventArgs entry = Assert.Single(log);
       Assert.Equal(PluginLogCategory.Error, entry.Category);
       Assert.Contains("notrunning", entry.Message);
+    }
+
+    [Fact]
+    public void MacroWithNoApplicationTypesIntoTheWindowInFront()
+    {
+      TextBox textBox;
+      List<PluginLogEventArgs> log = new List<PluginLogEventArgs>();
+      KeyboardPlugin plugin = InitialisedPlugin(log);
+
+      using (Form form = ShowForm("Front test window", out textBox))
+      {
+        plugin.RunExtendedCommand(0, Payload("", TestProcessName));
+        plugin.RunExtendedCommand(0, new List<CommandPayload> { new CommandPayload("xyz") });
+        Application.DoEvents();
+
+        Assert.Equal("xyz", textBox.Text);
+      }
+      Assert.Empty(log);
     }
   }
 }
