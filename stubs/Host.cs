@@ -21,6 +21,7 @@ namespace Vectir.Plugins.SDK
       Assembly assembly = null;
       Type[] types = null;
       IVectir plugin = null;
+      System.Drawing.Image icon = null;
 
       if (args.Length == 0)
       {
@@ -52,7 +53,9 @@ namespace Vectir.Plugins.SDK
         plugin.Initialise();
 
         Console.WriteLine("plug-in {0} by {1}, id {2}", plugin.PluginName, plugin.Author, plugin.PluginID);
-        Console.WriteLine(plugin.Icon == null ? "no icon" : "icon " + plugin.Icon.Width + "x" + plugin.Icon.Height);
+        // Each read of Icon loads it from the resources again, so it is read once.
+        icon = plugin.Icon;
+        Console.WriteLine(icon == null ? "no icon" : "icon " + icon.Width + "x" + icon.Height);
 
         foreach (CommandGroup commandGroup in plugin.CommandGroups)
           foreach (CommandDescriptor command in commandGroup.Commands)
