@@ -223,9 +223,23 @@ namespace Keyboard
       }
     }
 
+    /// <summary>
+    /// A tick that comes while the last scan still runs is skipped, so only one scan at a time reads
+    /// processNames and the finder's buffers.
+    /// </summary>
     public void RefreshTmrTick(Object state)
     {
-      visibleWindowFinder.FindVisibleWindows(visibleWindowFoundDelegate);
+      if (!Monitor.TryEnter(visibleWindowFinder))
+        return;
+
+      try
+      {
+        visibleWindowFinder.FindVisibleWindows(visibleWindowFoundDelegate);
+      }
+      finally
+      {
+        Monitor.Exit(visibleWindowFinder);
+      }
     }
 
     /// <summary>
