@@ -44,14 +44,14 @@ namespace Keyboard
       StackPanel buttonsPanel;
       TextBlock textBlockDescription;
       ListBoxItem listBoxitemTitle = null;
-      RowDefinition listBxRow = null;
+      RowDefinition descriptionRow = null;
       RowDefinition topRow = null;
-      RowDefinition botRow = null;
+      RowDefinition listBoxRow = null;
       RowDefinition btnRow = null;
 
       topRow = null;
-      listBxRow = null;
-      botRow = null;
+      descriptionRow = null;
+      listBoxRow = null;
       btnRow = null;
       textBlockDescription = null;
       listBoxitemTitle = null;
@@ -74,16 +74,16 @@ namespace Keyboard
       // and a 40-pixel button bar.
       topRow.Height = new GridLength(8);
 
-      listBxRow = new RowDefinition();
-      listBxRow.Height = new GridLength(40);
+      descriptionRow = new RowDefinition();
+      descriptionRow.Height = new GridLength(40);
 
-      botRow = new RowDefinition();
+      listBoxRow = new RowDefinition();
       btnRow = new RowDefinition();
       btnRow.Height = new GridLength(40);
 
       mainGrid.RowDefinitions.Add(topRow);
-      mainGrid.RowDefinitions.Add(listBxRow);
-      mainGrid.RowDefinitions.Add(botRow);
+      mainGrid.RowDefinitions.Add(descriptionRow);
+      mainGrid.RowDefinitions.Add(listBoxRow);
       mainGrid.RowDefinitions.Add(btnRow);
 
       textBlockDescription = new TextBlock();
