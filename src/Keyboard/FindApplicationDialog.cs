@@ -49,14 +49,6 @@ namespace Keyboard
       RowDefinition listBoxRow = null;
       RowDefinition btnRow = null;
 
-      topRow = null;
-      descriptionRow = null;
-      listBoxRow = null;
-      btnRow = null;
-      textBlockDescription = null;
-      listBoxitemTitle = null;
-      buttonsPanel = null;
-
       Title = "Find Application Process";
       Width = 500;
       Height = 400;
@@ -98,7 +90,7 @@ namespace Keyboard
 
       listBoxApplications = new ListBox();
       listBoxApplications.Width = 460;
-      listBoxApplications.Height = (Double.NaN);
+      listBoxApplications.Height = Double.NaN;
       listBoxApplications.Padding = new System.Windows.Thickness(0);
       listBoxApplications.Margin = new System.Windows.Thickness(0);
       listBoxApplications.SelectionChanged += new SelectionChangedEventHandler(OnListBoxSelectionChanged);
@@ -250,10 +242,8 @@ namespace Keyboard
     {
       if (!processNames.Contains(processName))
       {
-        object[] args = { windowName };
-
         // Marshals to the UI thread and blocks the timer thread until AddProcess returns.
-        Dispatcher.Invoke(DispatcherPriority.Normal, updateUIDelegate, processName, args);
+        Dispatcher.Invoke(DispatcherPriority.Normal, updateUIDelegate, processName, windowName);
       }
     }
 
@@ -269,11 +259,6 @@ namespace Keyboard
       ListBoxItem listBoxItem = null;
       TextBlock processNameTBlock = null;
       TextBlock windowNameTBlock = null;
-
-      stackPanel = null;
-      listBoxItem = null;
-      processNameTBlock = null;
-      windowNameTBlock = null;
 
       processNames.Add(processName);
 
