@@ -48,11 +48,7 @@ namespace Keyboard
     public virtual void Initialise()
     {
       keyboardController = new KeyboardController();
-
-      KeyboardController.ControllerLogDelegate logDelegate;
-
-      logDelegate = new KeyboardController.ControllerLogDelegate(this.LogPluginMessage);
-      keyboardController.BindLogDelegate(logDelegate);
+      keyboardController.BindLogDelegate(new KeyboardController.ControllerLogDelegate(this.LogPluginMessage));
     }
 
     public virtual void ClosePlugin() { }
@@ -65,7 +61,7 @@ namespace Keyboard
 
     public virtual DateTime ReleaseDate { get { return new DateTime(); } }
 
-    public virtual Int32 PluginID { get { return (20001); } }
+    public virtual Int32 PluginID { get { return 20001; } }
 
     /// <summary>
     /// Each read builds a new ResourceManager and loads "icon-16x16". The result is null if that
@@ -75,16 +71,9 @@ namespace Keyboard
     {
       get
       {
-        System.Drawing.Image icon;
+        ResourceManager resourceManager = new ResourceManager("Keyboard.ResourceImg", Assembly.GetExecutingAssembly());
 
-        icon = null;
-
-        ResourceManager resourceManager;
-
-        resourceManager = new ResourceManager("Keyboard.ResourceImg", Assembly.GetExecutingAssembly());
-        icon = (System.Drawing.Image) resourceManager.GetObject("icon-16x16");
-
-        return icon;
+        return (System.Drawing.Image) resourceManager.GetObject("icon-16x16");
       }
     }
 
@@ -95,11 +84,9 @@ namespace Keyboard
     public virtual void ShowPluginDialog()
     {
       // The dialog result is not used.
-      KeyboardPluginDialog dlg;
+      KeyboardPluginDialog dlg = new KeyboardPluginDialog();
 
-      dlg = new KeyboardPluginDialog();
-
-      Boolean? dialogResult = dlg.ShowDialog();
+      dlg.ShowDialog();
     }
 
     public virtual void BindGetSettingDelegate(GetSettingDelegate getSettingDelegate)
@@ -134,9 +121,7 @@ namespace Keyboard
       {
         List<CommandGroup> commandGroups = new List<CommandGroup>(0);
 
-        List<CommandDescriptor> commands = null;
-
-        commands = new List<CommandDescriptor>();
+        List<CommandDescriptor> commands = new List<CommandDescriptor>();
 
         commands.Add(new CommandDescriptor(KeyboardPlugin.KEYBOARD_COMMAND, "Keyboard macro", "Creates a keyboard macro", CommandType.ctSend, KeyboardPlugin.DEFAULT_DELAY));
         CommandGroup commandGroup = new CommandGroup("", commands);
@@ -199,8 +184,7 @@ namespace Keyboard
     {
       get
       {
-        List<EventGroup> eventGroups = null;
-        return eventGroups;
+        return null;
       }
     }
     #endregion
@@ -213,8 +197,7 @@ namespace Keyboard
     {
       get
       {
-        List<DataGroup> dataSourceGroups = null;
-        return dataSourceGroups;
+        return null;
       }
     }
 
@@ -225,8 +208,7 @@ namespace Keyboard
     {
       get
       {
-        List<DataGroup> dataSinkGroups = null;
-        return dataSinkGroups;
+        return null;
       }
     }
 
@@ -261,9 +243,7 @@ namespace Keyboard
     /// </summary>
     private void LogPluginMessage(string mssg, PluginLogCategory category)
     {
-      PluginLogEventArgs args = null;
-
-      args = new PluginLogEventArgs(mssg, category);
+      PluginLogEventArgs args = new PluginLogEventArgs(mssg, category);
 
       PluginLogEventHandler handler = this.PluginLogEvent;
       if (handler != null)
