@@ -14,7 +14,6 @@ namespace Keyboard
         public KeyboardPluginDialog()
         {
             Version pluginVersion = null;
-            string versionNumber = null;
             System.Reflection.Assembly assemblyInfo = null;
             Hyperlink hyperlink = null;
 
@@ -22,14 +21,12 @@ namespace Keyboard
             PluginName = "Keyboard Plugin";
             assemblyInfo = System.Reflection.Assembly.GetExecutingAssembly();
             pluginVersion = assemblyInfo.GetName().Version;
-            versionNumber = pluginVersion.Major.ToString() + "."
+            PluginVersion = pluginVersion.Major.ToString() + "."
                           + pluginVersion.Minor.ToString() + "."
                           + pluginVersion.Build.ToString();
-            PluginVersion = versionNumber;
             // The build date is the assembly file's last write time, so copying or touching the
             // file after compiling changes the displayed date.
-            DateTime dt = File.GetLastWriteTime(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            BuildDate = dt;
+            BuildDate = File.GetLastWriteTime(assemblyInfo.Location);
             DeveloperName = "Zenrimex Technology";
             PluginImage = GetPluginImage();
             hyperlink = new Hyperlink(new Run("www.plugin-vendor.example"));
